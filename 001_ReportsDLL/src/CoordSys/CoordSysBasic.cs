@@ -121,6 +121,7 @@ namespace CSTransform
             if (TransFactory != null)
             {
                 TransFactory.Free();
+                TransFactory = null;
             }
         }
     }

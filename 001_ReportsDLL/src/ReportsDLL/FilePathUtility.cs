@@ -23,8 +23,8 @@ namespace ReportsDLL
         }
 
         static string CoordinateSystemDBFN = @"CoordinateSystemDB.db3"; 
-        static string CSTransFN = "Win32\\CSTransLib.dll"; 
-        static string CSTransCoGoFN = "Win32\\cogo.dll";
+        static string CSTransFN = Path.Combine("Win32", "CSTransLib.dll"); 
+        static string CSTransCoGoFN = Path.Combine("Win32", "cogo.dll");
         static string GetExistInGeoDataPath (string AFN)
         {
             String ResPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + @"\JAVAD GNSS\GeoData\" + AFN;
@@ -78,7 +78,7 @@ namespace ReportsDLL
 
         public static string GetLocalizationPath()
         {
-            string ResPath = AppDomain.CurrentDomain.BaseDirectory + @"Localization\";
+            string ResPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Localization") + Path.DirectorySeparatorChar;
 
             if (!Directory.Exists(ResPath))
             {

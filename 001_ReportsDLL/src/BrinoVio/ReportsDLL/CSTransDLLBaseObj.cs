@@ -277,8 +277,10 @@ namespace CSTransform
                 if (pfetchTransList == IntPtr.Zero)
                     return false;
             }
-            fetchTransList_old = (TfetchTransList_old)Marshal.GetDelegateForFunctionPointer(pfetchTransList, typeof(TfetchTransList_old));
-            fetchTransList_new = (TfetchTransList)Marshal.GetDelegateForFunctionPointer(pfetchTransList, typeof(TfetchTransList));
+            if (IsCSTransLibDllOld)
+                fetchTransList_old = (TfetchTransList_old)Marshal.GetDelegateForFunctionPointer(pfetchTransList, typeof(TfetchTransList_old));
+            else
+                fetchTransList_new = (TfetchTransList)Marshal.GetDelegateForFunctionPointer(pfetchTransList, typeof(TfetchTransList));
 
             IntPtr pfetchGoids = NativeMethods.GetProcAddress(CSTransLibDll, "_CSharp_CSTransFactory_fetchGeoids@16");
             if (pfetchGoids == IntPtr.Zero)
@@ -287,8 +289,10 @@ namespace CSTransform
                 if (pfetchGoids == IntPtr.Zero)
                     return false;
             }
-            fetchGoids_old = (TfetchGeoids_old)Marshal.GetDelegateForFunctionPointer(pfetchGoids, typeof(TfetchGeoids_old));
-            fetchGoids_new = (TfetchGeoids)Marshal.GetDelegateForFunctionPointer(pfetchGoids, typeof(TfetchGeoids));
+            if (IsCSTransLibDllOld)
+                fetchGoids_old = (TfetchGeoids_old)Marshal.GetDelegateForFunctionPointer(pfetchGoids, typeof(TfetchGeoids_old));
+            else
+                fetchGoids_new = (TfetchGeoids)Marshal.GetDelegateForFunctionPointer(pfetchGoids, typeof(TfetchGeoids));
 
             IntPtr pSetDataPath = NativeMethods.GetProcAddress(CSTransLibDll, "_CSharp_CSTransBase_SetDataPath@4");
             if (pSetDataPath == IntPtr.Zero)
@@ -297,8 +301,10 @@ namespace CSTransform
                 if (pSetDataPath == IntPtr.Zero)
                     return false;
             }
-            SetDataPath_old = (TSetDataPath_old)Marshal.GetDelegateForFunctionPointer(pSetDataPath, typeof(TSetDataPath_old));
-            SetDataPath_new = (TSetDataPath)Marshal.GetDelegateForFunctionPointer(pSetDataPath, typeof(TSetDataPath));
+            if (IsCSTransLibDllOld)
+                SetDataPath_old = (TSetDataPath_old)Marshal.GetDelegateForFunctionPointer(pSetDataPath, typeof(TSetDataPath_old));
+            else
+                SetDataPath_new = (TSetDataPath)Marshal.GetDelegateForFunctionPointer(pSetDataPath, typeof(TSetDataPath));
 
             IntPtr pCSTBaseCreate = NativeMethods.GetProcAddress(CSTransLibDll, "_CSharp_CSTransFactory_create@4");
             if (pCSTBaseCreate == IntPtr.Zero)
@@ -307,8 +313,10 @@ namespace CSTransform
                 if (pCSTBaseCreate == IntPtr.Zero)
                     return false;
             }
-            CSTBaseCreate_old = (TCSTBaseCreate_old)Marshal.GetDelegateForFunctionPointer(pCSTBaseCreate, typeof(TCSTBaseCreate_old));
-            CSTBaseCreate_new = (TCSTBaseCreate)Marshal.GetDelegateForFunctionPointer(pCSTBaseCreate, typeof(TCSTBaseCreate));
+            if (IsCSTransLibDllOld)
+                CSTBaseCreate_old = (TCSTBaseCreate_old)Marshal.GetDelegateForFunctionPointer(pCSTBaseCreate, typeof(TCSTBaseCreate_old));
+            else
+                CSTBaseCreate_new = (TCSTBaseCreate)Marshal.GetDelegateForFunctionPointer(pCSTBaseCreate, typeof(TCSTBaseCreate));
 
             IntPtr pCSTFactoryCreate = NativeMethods.GetProcAddress(CSTransLibDll, "_CSharp_new_CSTransFactory@4");
             if (pCSTFactoryCreate == IntPtr.Zero)
@@ -317,8 +325,10 @@ namespace CSTransform
                 if (pCSTFactoryCreate == IntPtr.Zero)
                     return false;
             }
-            CSTFactoryCreate_old = (TCSTFactoryCreate_old)Marshal.GetDelegateForFunctionPointer(pCSTFactoryCreate, typeof(TCSTFactoryCreate_old));
-            CSTFactoryCreate_new = (TCSTFactoryCreate)Marshal.GetDelegateForFunctionPointer(pCSTFactoryCreate, typeof(TCSTFactoryCreate));
+            if (IsCSTransLibDllOld)
+                CSTFactoryCreate_old = (TCSTFactoryCreate_old)Marshal.GetDelegateForFunctionPointer(pCSTFactoryCreate, typeof(TCSTFactoryCreate_old));
+            else
+                CSTFactoryCreate_new = (TCSTFactoryCreate)Marshal.GetDelegateForFunctionPointer(pCSTFactoryCreate, typeof(TCSTFactoryCreate));
 
             IntPtr pCSTBforward = NativeMethods.GetProcAddress(CSTransLibDll, "_CSharp_CSTransBase_forward@40");
             if (pCSTBforward == IntPtr.Zero)
