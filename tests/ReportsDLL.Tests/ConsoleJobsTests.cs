@@ -15,10 +15,10 @@ namespace ReportsDLL.Tests
 
             string[] lines = File.ReadAllLines(txt);
             Assert.Contains("Trial", lines[0]);
-            Assert.Contains("Point: BASE 12/31/2016 23:59:50 Latitude N 40° 00' 00.00000\" Longitude W 105° 00' 00.00000\" Height (m) 1600.0000", lines);
+            Assert.Contains("Point: BASE 12/31/2016 11:59:50 PM Latitude N 40° 00' 00.00000\" Longitude W 105° 00' 00.00000\" Height (m) 1600.0000", lines);
             string doc = File.ReadAllText(html);
             Assert.StartsWith("<!DOCTYPE html>", doc);
-            Assert.Contains("ROVER 01/01/2017 00:00:10", doc);
+            Assert.Contains("ROVER 1/1/2017 12:00:10 AM", doc);
         }
 
         [Fact]
@@ -26,7 +26,7 @@ namespace ReportsDLL.Tests
         {
             string settings = Host.TempFile(".json");
             File.WriteAllText(settings, "{ \"RENRAVEL\": \"\", \"Lang\": \"en-US\", \"TimeZone\": \"UTC\", \"SubReport\": \"\", \"SubReportJSON\": \"\"," +
-                " \"ExportFormat\": 0, \"UnitType\": 4, \"AngleType\": 0, \"LengthRound\": 2, \"AngleRound\": 3 }");
+                " \"ExportFormat\": 3, \"UnitType\": 4, \"AngleType\": 0, \"LengthRound\": 2, \"AngleRound\": 3 }");
             string[] lines = Host.Render("{Points.Name} {CoordConverterX(CoordSys, Points.Lat, Points.Lon, Points.Height, UnitType, AngleType, LengthRound, AngleRound)} " +
                 "{CoordConverterZ(CoordSys, Points.Lat, Points.Lon, Points.Height, UnitType, AngleType, LengthRound)} {GetUnitTypeShortName(UnitType)}", "Test.json", settings);
 
@@ -52,8 +52,8 @@ namespace ReportsDLL.Tests
 
             string[] lines = File.ReadAllLines(output);
             // cs2cs EPSG:4979 +to EPSG:6429: 949619.6214 443859.1276 1500
-            Assert.Contains("FTCOLLINS  06/01/2020 12:00:00  NAD83(2011) / Colorado North  Northing (m) 443859.128  Easting (m) 949619.621  Height (m) 1500.000", lines);
-            Assert.Equal("SALTLAKE  06/01/2020 12:00:01", lines.Single(l => l.StartsWith("SALTLAKE")).Trim());
+            Assert.Contains("FTCOLLINS  6/1/2020 12:00:00 PM  NAD83(2011) / Colorado North  Northing (m) 443859.128  Easting (m) 949619.621  Height (m) 1500.000", lines);
+            Assert.Equal("SALTLAKE  6/1/2020 12:00:01 PM", lines.Single(l => l.StartsWith("SALTLAKE")).Trim());
         }
 
         [Fact]
@@ -64,18 +64,18 @@ namespace ReportsDLL.Tests
 
             string[] lines = File.ReadAllLines(output);
             // cs2cs EPSG:4979 +to +proj=utm +zone=12 +datum=WGS84: 424878.3385 4512496.2869
-            Assert.Contains("SALTLAKE  06/01/2020 12:00:01  UTM 12N  Northing (m) 4512496.2869  Easting (m) 424878.3385  Height (m) 1300.0000", lines);
+            Assert.Contains("SALTLAKE  6/1/2020 12:00:01 PM  UTM 12N  Northing (m) 4512496.2869  Easting (m) 424878.3385  Height (m) 1300.0000", lines);
         }
 
         [Theory]
-        [InlineData("/JRNavigation", "navigation.json", "G01  06/01/2020 12:00:00  N 40° 30' 00.00000\"  W 105° 15' 00.00000\"  1600.0000 m")]
+        [InlineData("/JRNavigation", "navigation.json", "G01  6/1/2020 12:00:00 PM  N 40° 30' 00.00000\"  W 105° 15' 00.00000\"  1600.0000 m")]
         [InlineData("/JRNet", "net.json", "A  B  1400.7055  37° 33' 27.69593\" 217° 33' 50.83870\"")]
         [InlineData("/JRSingleSolution", "single.json", "Sigma N (m) 0.0407 Sigma E (m) 0.0196 Sigma U (m) 0.0294")]
-        [InlineData("/JRKinematicSolution", "kinematic.json", "K1  06/01/2020 12:00:00  01:02:03  N 40° 00' 00.00000\" W 105° 00' 00.00000\" 1600.0000")]
+        [InlineData("/JRKinematicSolution", "kinematic.json", "K1  6/1/2020 12:00:00 PM  01:02:03  N 40° 00' 00.00000\" W 105° 00' 00.00000\" 1600.0000")]
         [InlineData("/JRSiteCSV", "sites.json", "SITE2,6378137,0,0")]
         [InlineData("/JRAdjustKinematic", "adjust.json", "grid 0.9996 elevation 0.9997 combined 0.9993 convergence - 0° 00' 00.00000\"")]
-        [InlineData("/JREventsSolution", "events.json", "EV1  06/01/2020 12:00:00  E 255 W -105  UTM (Zone 13): 4427757.2186 500000.0000")]
-        [InlineData("/JRPPPCSV", "ppp.json", "P1,06/01/2020 12:00:00,N 40° 00' 00.00000\",W 105° 00' 00.00000\",1600.0000")]
+        [InlineData("/JREventsSolution", "events.json", "EV1  6/1/2020 12:00:00 PM  E 255 W -105  UTM (Zone 13): 4427757.2186 500000.0000")]
+        [InlineData("/JRPPPCSV", "ppp.json", "P1,6/1/2020 12:00:00 PM,N 40° 00' 00.00000\",W 105° 00' 00.00000\",1600.0000")]
         public void NamedReport_RendersItsTemplateOverItsJson(string AKey, string AJson, string AExpected)
         {
             string output = Host.TempFile(".txt");

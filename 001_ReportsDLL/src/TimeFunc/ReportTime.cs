@@ -125,7 +125,7 @@ namespace TimeFunc
                 case TETimeType.ttLocal: T = TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(Utc, DateTimeKind.Unspecified), TimeZoneCommonFunc.TimeZone); break;
                 default: T = Utc; break;
             }
-            T = DateTime.SpecifyKind(T, DateTimeKind.Unspecified);
+            T = new DateTime(T.Ticks - T.Ticks % TimeSpan.TicksPerMillisecond, DateTimeKind.Unspecified);
 
             CultureInfo C = Culture ?? CultureInfo.CurrentCulture;
             long WeekTicks = TimeSpan.TicksPerDay * 7;
@@ -150,7 +150,7 @@ namespace TimeFunc
         /// </summary>
         public static string ConvertTimeSpan(DateTime time, string viewType, string format)
         {
-            TimeSpan Span = time.TimeOfDay;
+            TimeSpan Span = TimeSpan.FromTicks(time.TimeOfDay.Ticks - time.TimeOfDay.Ticks % TimeSpan.TicksPerMillisecond);
             CultureInfo C = Culture ?? CultureInfo.CurrentCulture;
             switch ((TETimeViewType)GetKey(viewType, (int)DefaultViewType, null))
             {
