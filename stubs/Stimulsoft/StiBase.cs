@@ -22,85 +22,43 @@ namespace Stimulsoft.Base
     public static class StiJsonToDataSetConverter
     {
         /// <summary>
-        /// A JSON file as a DataSet: each top-level array of objects is a table named by its property, each top-level
-        /// object a one-row table, the top-level plain values one row of the table "root". A nested object's values are
-        /// columns named Parent_Child; a nested array is kept as its JSON text. Column types: long, double, bool or string.
+        /// A JSON file as a DataSet: each top-level array of objects is a table named by its property; a nested value
+        /// is kept as its JSON text. Column types: long, double, bool or string.
         /// </summary>
         public static DataSet GetDataSetFromFile(string APath)
         {
-            JToken Root;
+            JObject Root;
             using (JsonTextReader Reader = new JsonTextReader(new StreamReader(APath, Encoding.UTF8)))
             {
                 Reader.DateParseHandling = DateParseHandling.None;
-                Reader.FloatParseHandling = FloatParseHandling.Double;
-                Root = JToken.ReadFrom(Reader);
+                Root = JObject.Load(Reader);
             }
             DataSet Data = new DataSet(Path.GetFileNameWithoutExtension(APath));
-            if (Root is JArray)
-            {
-                AddTable(Data, "root", ((JArray)Root).OfType<JObject>());
-                return Data;
-            }
-            JObject Plain = new JObject();
-            foreach (JProperty Prop in ((JObject)Root).Properties())
-            {
+            foreach (JProperty Prop in Root.Properties())
                 if (Prop.Value is JArray && ((JArray)Prop.Value).All(T => T is JObject))
-                    AddTable(Data, Prop.Name, ((JArray)Prop.Value).Cast<JObject>());
-                else if (Prop.Value is JObject)
-                    AddTable(Data, Prop.Name, new JObject[] { (JObject)Prop.Value });
-                else
-                    Plain.Add(Prop.Name, Prop.Value);
-            }
-            if (Plain.Count > 0)
-                AddTable(Data, "root", new JObject[] { Plain });
+                    AddTable(Data, Prop.Name, ((JArray)Prop.Value).Cast<JObject>().ToList());
             return Data;
         }
 
-        static void AddTable(DataSet AData, string AName, IEnumerable<JObject> ARows)
+        static void AddTable(DataSet AData, string AName, List<JObject> ARows)
         {
-            List<Dictionary<string, JToken>> Rows = new List<Dictionary<string, JToken>>();
-            List<string> Names = new List<string>();
-            foreach (JObject Obj in ARows)
-            {
-                Dictionary<string, JToken> Row = new Dictionary<string, JToken>();
-                Flatten(Obj, "", Row, Names);
-                Rows.Add(Row);
-            }
             DataTable Table = AData.Tables.Add(AName);
-            foreach (string Name in Names)
-                Table.Columns.Add(Name, ColumnType(Rows.Select(R => R.ContainsKey(Name) ? R[Name] : null)));
-            foreach (Dictionary<string, JToken> Row in Rows)
+            foreach (string Name in ARows.SelectMany(R => R.Properties()).Select(P => P.Name).Distinct())
+                Table.Columns.Add(Name, ColumnType(ARows.Select(R => R[Name])));
+            foreach (JObject Row in ARows)
             {
                 DataRow DR = Table.NewRow();
                 foreach (DataColumn Col in Table.Columns)
                 {
-                    JToken T;
-                    if (!Row.TryGetValue(Col.ColumnName, out T) || T.Type == JTokenType.Null)
+                    JToken T = Row[Col.ColumnName];
+                    if (T == null || T.Type == JTokenType.Null)
                         DR[Col] = DBNull.Value;
-                    else if (T is JValue && Col.DataType != typeof(string))
-                        DR[Col] = Convert.ChangeType(((JValue)T).Value, Col.DataType, CultureInfo.InvariantCulture);
                     else if (T is JValue)
-                        DR[Col] = Convert.ToString(((JValue)T).Value, CultureInfo.InvariantCulture);
+                        DR[Col] = Convert.ChangeType(((JValue)T).Value, Col.DataType, CultureInfo.InvariantCulture);
                     else
                         DR[Col] = T.ToString(Formatting.None);
                 }
                 Table.Rows.Add(DR);
-            }
-        }
-
-        static void Flatten(JObject AObj, string APrefix, Dictionary<string, JToken> ARow, List<string> ANames)
-        {
-            foreach (JProperty Prop in AObj.Properties())
-            {
-                if (Prop.Value is JObject)
-                {
-                    Flatten((JObject)Prop.Value, APrefix + Prop.Name + "_", ARow, ANames);
-                    continue;
-                }
-                string Name = APrefix + Prop.Name;
-                if (!ANames.Contains(Name))
-                    ANames.Add(Name);
-                ARow[Name] = Prop.Value;
             }
         }
 

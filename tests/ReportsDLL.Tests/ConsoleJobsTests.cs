@@ -69,7 +69,7 @@ namespace ReportsDLL.Tests
 
         [Theory]
         [InlineData("/JRNavigation", "navigation.json", "G01  6/1/2020 12:00:00 PM  N 40° 30' 00.00000\"  W 105° 15' 00.00000\"  1600.0000 m")]
-        [InlineData("/JRNet", "net.json", "A  B  1400.7055  37° 33' 27.69593\" 217° 33' 50.83870\"")]
+        [InlineData("/JRNet", "net.json", "A  B  1400.7055  37° 33' 27.69593\" 217° 33' 50.83870\"  2° 02' 15.21618\" - 2° 03' 00.56379\"  370.6269 44.8288 25.0212")]
         [InlineData("/JRSingleSolution", "single.json", "Sigma N (m) 0.0407 Sigma E (m) 0.0196 Sigma U (m) 0.0294")]
         [InlineData("/JRKinematicSolution", "kinematic.json", "K1  6/1/2020 12:00:00 PM  01:02:03  N 40° 00' 00.00000\" W 105° 00' 00.00000\" 1600.0000")]
         [InlineData("/JRSiteCSV", "sites.json", "SITE2,6378137,0,0")]
