@@ -60,7 +60,7 @@ namespace ReportsDLL.Tests
         public void JRDPOS_JcsFile_AllPointsInItsFirstSystem()
         {
             string output = Host.TempFile(".txt");
-            Host.Console("/JRDPOS", Host.Data + "points.json", output, Host.Data + "systems.jcs", "8");
+            Host.Console("/JRDPOS", Host.Data + "points.json", output, Host.Data + "systems.jcs");
 
             string[] lines = File.ReadAllLines(output);
             // cs2cs EPSG:4979 +to +proj=utm +zone=12 +datum=WGS84: 424878.3385 4512496.2869

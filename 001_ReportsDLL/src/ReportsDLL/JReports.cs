@@ -114,7 +114,7 @@ namespace ReportsDLL
                     {
                         if (args.Count() > 3) 
                         {
-                            if (!Int32.TryParse(args[3], out ADV.UnitType))
+                            if (!Int32.TryParse(args[3], out _))
                                 ReadDefVars(args, 3, ref ADV); 
                             else
                             {
