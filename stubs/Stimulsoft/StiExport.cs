@@ -102,7 +102,7 @@ namespace Stimulsoft.Report.Export
                         string.Join("\n", Lines.Select(Xml)) + "</pre>\n</body>\n</html>\n", Utf8);
                     break;
                 case StiExportFormat.Pdf:
-                    WritePdf(AFile, Lines.Select(ExpandTabs).ToList());
+                    WritePdf(AFile, Lines);
                     break;
                 case StiExportFormat.Word2007:
                     WriteZip(AFile,
@@ -152,29 +152,13 @@ namespace Stimulsoft.Report.Export
                             "</office:text></office:body></office:document-content>");
                     break;
                 case StiExportFormat.ImageJpeg:
-                    WriteJpeg(AFile, Lines.Select(ExpandTabs).ToList());
+                    WriteJpeg(AFile, Lines);
                     break;
                 default:
                     StiTxtExportSettings Txt = ASettings as StiTxtExportSettings;
                     File.WriteAllText(AFile, string.Join(Environment.NewLine, Lines) + Environment.NewLine, Txt != null && Txt.Encoding != null ? Txt.Encoding : Utf8);
                     break;
             }
-        }
-
-        /// <summary>
-        /// AText with its tabs as spaces up to the next multiple of 8 columns, for the drawn formats.
-        /// </summary>
-        static string ExpandTabs(string AText)
-        {
-            StringBuilder Res = new StringBuilder();
-            foreach (char C in AText)
-            {
-                if (C != '\t')
-                    Res.Append(C);
-                else
-                    Res.Append(' ', 8 - Res.Length % 8);
-            }
-            return Res.ToString();
         }
 
         static string CsvRecord(string[] AValues)
