@@ -28,7 +28,7 @@ namespace ReportsDLL.Tests
             File.WriteAllText(settings, "{ \"RENRAVEL\": \"\", \"Lang\": \"en-US\", \"TimeZone\": \"UTC\", \"SubReport\": \"\", \"SubReportJSON\": \"\"," +
                 " \"ExportFormat\": 3, \"UnitType\": 4, \"AngleType\": 0, \"LengthRound\": 2, \"AngleRound\": 3 }");
             string[] lines = Host.Render("{Points.Name} {CoordConverterX(CoordSys, Points.Lat, Points.Lon, Points.Height, UnitType, AngleType, LengthRound, AngleRound)} " +
-                "{CoordConverterZ(CoordSys, Points.Lat, Points.Lon, Points.Height, UnitType, AngleType, LengthRound)} {GetUnitTypeShortName(UnitType)}", "Test.json", settings);
+                "{CoordConverterZ(CoordSys, Points.Lat, Points.Lon, Points.Height, UnitType, AngleType, LengthRound, AngleRound)} {GetUnitTypeShortName(UnitType)}", "Test.json", settings);
 
             Assert.Equal("BASE N 40.000° 5249.34 f", lines[1]);
         }

@@ -1,11 +1,15 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Stimulsoft.Report.Dictionary;
 using Xunit;
 
 namespace ReportsDLL.Tests
 {
-    // ReportsDLL's own classes over the native CSTransLib and cogo stand-ins, and reports run one after another
-    // in one process, each run in a fresh AppDomain (Host.Run).
+    // ReportsDLL's own classes over the native CSTransLib and cogo stand-ins, the report functions as registered, the
+    // CORS look-up, and reports run one after another in one process, each run in a fresh AppDomain (Host.Run).
     public class InProcessTests
     {
         [Fact]
@@ -53,5 +57,34 @@ namespace ReportsDLL.Tests
             Assert.Equal("Units: m, angle type 2, rounds 4/5, project epoch 0", lines[3]);
             Assert.Equal("Time:  UTC,  Date and time, format G", lines[4]);
         }
+
+        [Fact]
+        public void ReportFunctions_EachRegisteredAsOneOfItsMethodsTakesIt()
+        {
+            string[] unbound = (string[])Host.Run(() =>
+            {
+                ReportAdds.AddDefaultFunc();
+                IEnumerable functions = (IEnumerable)typeof(StiFunctions).GetField("Functions", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                Host.Result(functions.Cast<object>().Where(F => Field<Type>(F, "TypeOfFunction").GetMethod(Field<string>(F, "Name"), Field<Type[]>(F, "ParamTypes")) == null ||
+                    Field<Type[]>(F, "ParamTypes").Length != Field<string[]>(F, "ParamNames").Length).Select(F => Field<string>(F, "Name")).ToArray());
+            });
+
+            Assert.Empty(unbound);
+        }
+
+        [Fact]
+        public void CoordSysByCoord_OutsideEveryCorsZone_NoneAndTheDatabaseClosed()
+        {
+            object[] r = (object[])Host.Run(() =>
+            {
+                // Salt Lake City: outside the zones of CORS.csbdb
+                CSTransform.CoordSys cs = CoordSysByCoords.CoordSysByCoord.GetCoord(40.76, -111.89, 1300);
+                Host.Result(new object[] { cs == null, System.Data.SQLite.SQLiteConnection.OpenCount - System.Data.SQLite.SQLiteConnection.CloseCount });
+            });
+
+            Assert.Equal(new object[] { true, 0L }, r);
+        }
+
+        static T Field<T>(object AObject, string AName) => (T)AObject.GetType().GetField(AName).GetValue(AObject);
     }
 }

@@ -58,7 +58,8 @@ namespace ReportsDLL
             ///Функция добавления правильности вывода времени БД
             StiFunctions.AddFunction("JustinFuncions", "TimeFunction", "TimeSpanConverter",
                 "Convert time database to region format",
-                typeof(ReportFunc), typeof(string), "Converted timespan string", ParamTypes, ParamNames, ParamDescrip);
+                typeof(ReportFunc), typeof(string), "Converted timespan string", new Type[] { typeof(string), typeof(string), typeof(string) },
+                new string[] { "Time", "ViewType", "Format" }, new string[] { "Database time in ISO8601 UTC format", "Time view type", "All supported standard date and time format specifiers" });
         }
         #endregion
 
@@ -102,7 +103,8 @@ namespace ReportsDLL
             ///Функция добавления правильности вывода даты и врмени БД
             StiFunctions.AddFunction("JustinFuncions", "TimeFunction", "TimeSpanConverter",
                "Convert timespan database to region format",
-               typeof(ReportFunc), typeof(string), "Converted timespan string", ParamTypes, ParamNames, ParamDescrip);
+               typeof(ReportFunc), typeof(string), "Converted timespan string", new Type[] { ParamTypes[0], ParamTypes[2], ParamTypes[3] },
+               new string[] { ParamNames[0], ParamNames[2], ParamNames[3] }, new string[] { ParamDescrip[0], ParamDescrip[2], ParamDescrip[3] });
         }
         #endregion
 
@@ -132,9 +134,9 @@ namespace ReportsDLL
             return CSTransform.CoordSys.ForwardS(CSTransform.CSAxis.Z, Datum, Lat, Lon, Alt, UnitType, "-1", "-1", "-1");
         }
 
-        public static string CoordConverterZ(string Datum,double Lat,double Lon,double Alt,string UnitType,string AngleType,string LengthRound)
+        public static string CoordConverterZ(string Datum,double Lat,double Lon,double Alt,string UnitType,string AngleType,string LengthRound,string AngleRound)
         {
-            return CSTransform.CoordSys.ForwardS(CSTransform.CSAxis.Z, Datum, Lat, Lon, Alt, UnitType, AngleType, LengthRound, "-1");
+            return CSTransform.CoordSys.ForwardS(CSTransform.CSAxis.Z, Datum, Lat, Lon, Alt, UnitType, AngleType, LengthRound, AngleRound);
         }
 
         public static void AddCoordConverter()
@@ -932,15 +934,15 @@ namespace ReportsDLL
 
         public static void AddVectorGeoFunc()
         {
-            string[] ParamNames = new string[] { "CoordSys", "Lat1", "Lon1", "Alt1", "Lat2", "Lon2","Alt2","RoundType" };
+            string[] ParamNames = new string[] { "Lat1", "Lon1", "Alt1", "Lat2", "Lon2","Alt2","UnitType","RoundType" };
             Type[] ParamTypes = new Type[]
-            { typeof(string), typeof(double), typeof(double), typeof(double), typeof(double), typeof(double), typeof(double), typeof(string) };
+            { typeof(double), typeof(double), typeof(double), typeof(double), typeof(double), typeof(double), typeof(string), typeof(string) };
             string[] ParamDescrip = new string[]
             {
-                "Xml script coordinate system", "Latitude coordinate point 1 in decimal degrees", "Logitude coordinate point 1 in decimal degrees",
+                "Latitude coordinate point 1 in decimal degrees", "Logitude coordinate point 1 in decimal degrees",
                 "Altitude coordinate point 1 in decimal degrees",
                 "Latitude coordinate point 2 in decimal degrees", "Logitude coordinate point 2 in decimal degrees",
-                "Altitude coordinate point 2 in decimal degrees", "Round float value"
+                "Altitude coordinate point 2 in decimal degrees", "Unit type", "Round float value"
             };
 
             StiFunctions.RemoveFunction("GetEllipsoidalDist");
@@ -965,16 +967,16 @@ namespace ReportsDLL
                 },
                 new Type[]
                 {
-                    typeof(string),typeof(double),typeof(double),typeof(double),typeof(double),typeof(double),typeof(double),typeof(string)
+                    typeof(double),typeof(double),typeof(double),typeof(double),typeof(double),typeof(double),typeof(string)
                 },
                 new string[]
-                {"CoordSys","Lat1", "Lon1", "Alt1", "Lat2", "Lon2","Alt2","AngleType"},
+                {"Lat1", "Lon1", "Alt1", "Lat2", "Lon2","Alt2","AngleType"},
                 new string[]
-                {"Xml script coordinate system","Latitude coordinate point 1 in decimal degrees",
+                {"Latitude coordinate point 1 in decimal degrees",
                     "Logitude coordinate point 1 in decimal degrees","Altitude coordinate point 1 in decimal degrees",
                     "Latitude coordinate point 2 in decimal degrees",
                     "Logitude coordinate point 2 in decimal degrees","Altitude coordinate point 2 in decimal degrees",
-                    "Unit type","Round float value"},1);
+                    "Angle show format"},1);
         }
         #endregion
     }

@@ -223,6 +223,7 @@ ref double N, ref double E, ref double U)
 
             if (!bFind)
             {
+                conn.Close();
                 return null;
             }
 

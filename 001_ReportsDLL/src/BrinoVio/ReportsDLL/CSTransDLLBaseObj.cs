@@ -442,18 +442,18 @@ namespace CSTransform
                     TVCSID, TVCSZN, TGID, languageID));
             else
             {
-                String SCSID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(SCSID));
-                String SCSZN_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(SCSZN));
-                String SVCSID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(SVCSID));
-                String SVCSZN_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(SVCSZN));
-                String SGID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(SGID));
-                String TCSID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(TCSID));
-                String TCSZN_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(TCSZN));
-                String TVCSID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(TVCSID));
-                String TVCSZN_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(TVCSZN));
-                String TGID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(TGID));
-                String languageID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(languageID));
-                return Encoding.Default.GetString(Encoding.UTF8.GetBytes(Marshal.PtrToStringAnsi(fetchTransList_new(ATFactory, SCSID_, SCSZN_, 
+                String SCSID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(SCSID));
+                String SCSZN_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(SCSZN));
+                String SVCSID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(SVCSID));
+                String SVCSZN_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(SVCSZN));
+                String SGID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(SGID));
+                String TCSID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(TCSID));
+                String TCSZN_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(TCSZN));
+                String TVCSID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(TVCSID));
+                String TVCSZN_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(TVCSZN));
+                String TGID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(TGID));
+                String languageID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(languageID));
+                return Encoding.UTF8.GetString(Encoding.Default.GetBytes(Marshal.PtrToStringAnsi(fetchTransList_new(ATFactory, SCSID_, SCSZN_, 
                     SVCSID_, SVCSZN_, SGID_, TCSID_, TCSZN_, TVCSID_, TVCSZN_, TGID_, languageID_))));
             }
         }
@@ -467,10 +467,10 @@ namespace CSTransform
                 return Marshal.PtrToStringAuto(fetchGoids_old(ATFactory, VCSID, VCSZN, languageID));
             else
             {
-                String VCSID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(VCSID));
-                String VCSZN_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(VCSZN));
-                String languageID_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(languageID));
-                return Encoding.Default.GetString(Encoding.UTF8.GetBytes(Marshal.PtrToStringAnsi(fetchGoids_new(ATFactory, VCSID_, VCSZN_, languageID_))));
+                String VCSID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(VCSID));
+                String VCSZN_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(VCSZN));
+                String languageID_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(languageID));
+                return Encoding.UTF8.GetString(Encoding.Default.GetBytes(Marshal.PtrToStringAnsi(fetchGoids_new(ATFactory, VCSID_, VCSZN_, languageID_))));
             }
         }
 
@@ -480,7 +480,7 @@ namespace CSTransform
                 SetDataPath_old(path);
             else
             {
-                String path_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(path));
+                String path_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(path));
                 SetDataPath_new(path_);
             }
         }
@@ -491,7 +491,7 @@ namespace CSTransform
                 return CSTBaseCreate_old(ADatum);
             else
             {
-                String ADatum_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(ADatum));
+                String ADatum_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(ADatum));
                 return CSTBaseCreate_new(ADatum_);
             }
         }
@@ -502,7 +502,7 @@ namespace CSTransform
                 return CSTFactoryCreate_old(ACSDB);
             else
             {
-                String ACSDB_ = Encoding.UTF8.GetString(Encoding.Default.GetBytes(ACSDB));
+                String ACSDB_ = Encoding.Default.GetString(Encoding.UTF8.GetBytes(ACSDB));
                 return CSTFactoryCreate_new(ACSDB_);
             }
         }

@@ -92,25 +92,25 @@ namespace CSTransform
         }
         public static IntPtr GridTransCreate(string xml, string id, string wgs_epoch)
         {
-            string pxml = Encoding.UTF8.GetString(Encoding.Default.GetBytes(xml));
-            string pid = Encoding.UTF8.GetString(Encoding.Default.GetBytes(id));
-            string pwgs = Encoding.UTF8.GetString(Encoding.Default.GetBytes(wgs_epoch));
+            string pxml = Encoding.Default.GetString(Encoding.UTF8.GetBytes(xml));
+            string pid = Encoding.Default.GetString(Encoding.UTF8.GetBytes(id));
+            string pwgs = Encoding.Default.GetString(Encoding.UTF8.GetBytes(wgs_epoch));
 
             return Factory_create_transformer__SWIG_0_inner(pxml, pid, pwgs);
         }
         public static void SetDataPath(string path)
         {
-            string ppath = Encoding.UTF8.GetString(Encoding.Default.GetBytes(path));
+            string ppath = Encoding.Default.GetString(Encoding.UTF8.GetBytes(path));
             Factory_set_path_inner(ppath);
         }
         public static IntPtr PointCreate(IntPtr COGOFCTW, double X, double Y, double Z, string id)
         {
-            string pid = Encoding.UTF8.GetString(Encoding.Default.GetBytes(id));
+            string pid = Encoding.Default.GetString(Encoding.UTF8.GetBytes(id));
             return IGridTransformer_create_point__SWIG_0_inner(COGOFCTW, X, Y, Z, pid);
         }
         public static double GetScaleAndConvergence(IntPtr COGOFCTW, IntPtr COGOGTCP, out double CombGroundFactor, out double ElevFactor, out double GridScaleFactor, out double Converg, string id)
         {
-            string pid = Encoding.UTF8.GetString(Encoding.Default.GetBytes(id));
+            string pid = Encoding.Default.GetString(Encoding.UTF8.GetBytes(id));
             return IGridTransformer_scale_factors_and_convergence_inner(COGOFCTW, COGOGTCP, out CombGroundFactor, out ElevFactor, out GridScaleFactor, out Converg);
         }
 
